@@ -1,0 +1,75 @@
+using System.Collections;
+using UnityEngine;
+using TMPro;
+using Photon.Pun;
+using Photon.Realtime;
+using ExitGames.Client.Photon;
+
+/// <summary>
+/// Shows the score of the player PosNum seats after the local player in PlayerList order, wrapping
+/// past the end.
+/// </summary>
+public class ScoreDisplay : MonoBehaviourPunCallbacks //得点表示
+{
+	[SerializeField] public int PosNum;
+	void Start()
+	{
+		int p = 0;
+
+		int i = 0;
+		int c = PhotonNetwork.CurrentRoom.PlayerCount;
+		for (int j = 0; j < c; j++)
+		{
+			if (PhotonNetwork.LocalPlayer == PhotonNetwork.PlayerList[j])
+			{
+				i = j;
+			}
+		}
+		// Offset wraps once only, so PosNum must be below the player count; with 3 players, local
+		// index 2 and PosNum 2, p is 4 then 1.
+		p = i + PosNum;
+		if (!(p < c))
+		{
+			p -= c;
+		}
+
+		int n = (int)PhotonNetwork.PlayerList[p].CustomProperties["score"];
+		TextMeshPro textMeshPro = GetComponent<TextMeshPro>();
+		// Seats beyond the player count keep their text; the lookup above still runs first.
+		if (PosNum < c)
+		{
+			textMeshPro.text = $"{n}";
+		}
+
+	}
+
+	public override void OnPlayerPropertiesUpdate(Player targetPlayer, Hashtable changedProps)
+	{
+		if (changedProps.ContainsKey("score"))
+		{
+			int p = 0;
+
+			int i = 0;
+			int c = PhotonNetwork.CurrentRoom.PlayerCount;
+			for (int j = 0; j < c; j++)
+			{
+				if (PhotonNetwork.LocalPlayer == PhotonNetwork.PlayerList[j])
+				{
+					i = j;
+				}
+			}
+			p = i + PosNum;
+			if (!(p < c))
+			{
+				p -= c;
+			}
+
+			int n = (int)PhotonNetwork.PlayerList[p].CustomProperties["score"];
+			TextMeshPro textMeshPro = GetComponent<TextMeshPro>();
+			if (PosNum < c)
+			{
+				textMeshPro.text = $"{n}";
+			}
+		}
+	}
+}
