@@ -5,6 +5,7 @@ using Photon.Pun;
 using TMPro;
 using System.Linq;
 using ExitGames.Client.Photon;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 /// <summary>
 /// Showdown screen element; Select chooses what this instance draws and Pos chooses which relative
