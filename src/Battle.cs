@@ -218,9 +218,7 @@ public class Battle : MonoBehaviourPunCallbacks
                             }
                             else
                             {
-                                // The displayed change here omits the fold bonus that is added to
-                                // the stored score.
-                                movescore.Add(getscore[i] / ButAtackID.Count);
+                                movescore.Add(getscore[i] / ButAtackID.Count + 5000 * runplayer.Length);
                                 setPlayerProperties["score"] = score + getscore[i] / ButAtackID.Count + 5000 * runplayer.Length;
                             }
                             PhotonNetwork.PlayerList[i].SetCustomProperties(setPlayerProperties);
@@ -235,9 +233,9 @@ public class Battle : MonoBehaviourPunCallbacks
                     else
                     {
                         int score = (int)PhotonNetwork.PlayerList[i].CustomProperties["score"];
-                        // The loss divides the top total among non-winners; e.g. top 60 with one
-                        // winner of 4 gives -20 each.
-                        movescore.Add(-1 * getscore[ButAtackID[0]] / (count - ButAtackID.Count));
+                        // The loss divides the top total among the losers who did not fold; e.g.
+                        // top 60 with one winner of 4 and no fold gives -20 each.
+                        movescore.Add(-1 * getscore[ButAtackID[0]] / (count - ButAtackID.Count - runplayer.Length));
 
                         setPlayerProperties["score"] = score - getscore[ButAtackID[0]] / (count - ButAtackID.Count - runplayer.Length);
                         PhotonNetwork.PlayerList[i].SetCustomProperties(setPlayerProperties);

@@ -53,13 +53,13 @@ public class LastResult : MonoBehaviourPunCallbacks
         for(int i =0; i < playerCnt; i++)
         {
             int addrank = (int)PhotonNetwork.PlayerList[i].CustomProperties["score"];
-            scorelist.Add(addrank+i);
+            scorelist.Add(addrank * 10 + i);
         }
         var resultList = scorelist.OrderByDescending(x => x).ToList();
 
         for (int i = 0; i < playerCnt; i++)
         {
-            rank.Add(resultList[i] % 10);
+            rank.Add((resultList[i] % 10 + 10) % 10);
         }
 
         int j = 0;

@@ -120,11 +120,10 @@ public class Score : MonoBehaviourPunCallbacks
             for (int i = 1; i <= 3; i++)
             {
 
-                // Counts only cards whose value is exactly i (1, 2 or 3). Cards 11 to 33 never
-                // match here.
+                // The colour is the tens digit of cards 11 to 33, so i = 2 counts 21, 22 and 23.
                 List<int> chck_list = new List<int> { i, i, i, i, i, i, i, i, i };
 
-                if (Enumerable.GroupBy(chck_list, x => x).All(g => tehuda_list.Count(x => x == g.Key) >= g.Count()))
+                if (Enumerable.GroupBy(chck_list, x => x).All(g => tehuda_list.Count(x => x / 10 == g.Key) >= g.Count()))
                 {
                     score_total += OHZATANECOMP;
                     yaku_array.Add($"色統一 +{OHZATANECOMP}");
