@@ -63,8 +63,12 @@ static class Play
     public static string Attack(this Host host, string room, string[] names, params string[] flee)
     {
         string attacker = Turn(room, names), log = host.Run($"{attacker} click Atack");
-        for (string next; (next = Turn(room, names)) != null && next != attacker;)
+        for (int step = 1; step < names.Length; step++)
+        {
+            string next = Turn(room, names);
+            if (next == null || next == attacker) break;
             log += host.Run(flee.Contains(next) ? $"{next} click Run" : $"{next} click {host.Hand(next)[0]}");
+        }
         return log;
     }
 
