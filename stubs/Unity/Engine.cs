@@ -14,7 +14,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        public const float FrameTime = 0.05f;
+        const float FrameTime = 0.05f;
         const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         internal static readonly List<GameObject> roots = new List<GameObject>();
@@ -31,7 +31,7 @@ namespace UnityEngine
         /// <summary>The Photon client's hook: it dispatches the queued network events first in each frame.</summary>
         public static Action Dispatch;
 
-        public static double Time => frame * (double)FrameTime;
+        static double Time => frame * (double)FrameTime;
 
         /// <summary>
         /// One frame: network events, Start of new components, due Invokes, due coroutines, then the objects
@@ -71,7 +71,7 @@ namespace UnityEngine
             }
         }
 
-        public static void Log(string line) => log.Add(line);
+        internal static void Log(string line) => log.Add(line);
 
         public static string[] TakeLog()
         {
