@@ -35,7 +35,9 @@ public static class Client
         if (verb != "click" && verb != "type") return $"unknown verb {verb}";
         var obj = Engine.Live().FirstOrDefault(o => words.Length > 0 && (o.name == words[0] || o.name == words[0] + "(Clone)"));
         if (obj == null) return $"unknown object {words.FirstOrDefault()}";
-        if (verb == "type") obj.GetComponent<TMP_InputField>().text = words.Length > 1 ? words[1] : "";
+        var field = obj.GetComponent<TMP_InputField>();
+        if (verb == "type" && field == null) return $"{obj.name} takes no text";
+        if (verb == "type") field.text = words.Length > 1 ? words[1] : "";
         else if (obj.GetComponent<Button>()?.interactable != false) obj.SendMessage(words.Length > 1 ? words[1] : "OnClick");
         return "";
     }
