@@ -112,16 +112,22 @@ namespace UnityEngine
         /// <summary>Calls a message by name on the component's own type (a private one too); false if it has none.</summary>
         internal static bool Send(Component component, string method)
         {
-            var key = (component.GetType(), method);
-            if (!methods.TryGetValue(key, out var info))
-            {
-                for (var type = component.GetType(); info == null && type != null; type = type.BaseType)
-                    info = type.GetMethod(method, Members, null, Type.EmptyTypes, null);
-                methods[key] = info;
-            }
+            var info = Message(component.GetType(), method);
             if (info == null) return false;
             Run(() => info.Invoke(component, null));
             return true;
+        }
+
+        /// <summary>The parameterless method of that name on the type or a base type, private ones too; null if none.</summary>
+        static MethodInfo Message(Type type, string method)
+        {
+            if (!methods.TryGetValue((type, method), out var info))
+            {
+                for (var t = type; info == null && t != null; t = t.BaseType)
+                    info = t.GetMethod(method, Members, null, Type.EmptyTypes, null);
+                methods[(type, method)] = info;
+            }
+            return info;
         }
 
         internal static void Wake(Component component)
@@ -175,9 +181,7 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, string method)
         {
-            MethodInfo info = null;
-            for (var type = owner.GetType(); info == null; type = type.BaseType) info = type.GetMethod(method, Members);
-            Step(owner, (IEnumerator)info.Invoke(owner, null));
+            Step(owner, (IEnumerator)Message(owner.GetType(), method).Invoke(owner, null));
             return new Coroutine();
         }
 
