@@ -52,6 +52,9 @@ public class BGM : MonoBehaviourPunCallbacks
             WaitingBGM.Play();         // 再生
             break;
             case 3:
+            // OnEnable and then Start call this on the first activation; a battle track already
+            // playing is kept, so only one plays.
+            if (BattleBGM1.isPlaying || BattleBGM2.isPlaying || BattleBGM3.isPlaying || BattleBGM4.isPlaying) break;
             // Integer Range excludes the max, giving 1 to 4, one battle track each.
             int randam = Random.Range(1, 5);
             if (randam == 1)

@@ -179,8 +179,16 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
+        public bool isPlaying { get; private set; }
 
-        public void Play() => Engine.Log("sound: " + clip?.name);
+        public void Play()
+        {
+            isPlaying = true;
+            Engine.Log("sound: " + clip?.name);
+        }
+
+        // Unity stops a source whose object is deactivated.
+        void OnDisable() => isPlaying = false;
 
         public void PlayOneShot(AudioClip clip) => Engine.Log("sound: " + clip?.name);
     }
