@@ -26,17 +26,17 @@ public class ScoreDisplay : MonoBehaviourPunCallbacks //得点表示
 				i = j;
 			}
 		}
-		// Offset wraps once only, so PosNum must be below the player count; with 3 players, local
-		// index 2 and PosNum 2, p is 4 then 1.
+		// The offset wraps as often as needed; with 3 players, local index 2 and PosNum 2, p is 4
+		// then 1.
 		p = i + PosNum;
-		if (!(p < c))
+		while (!(p < c))
 		{
 			p -= c;
 		}
 
 		int n = (int)PhotonNetwork.PlayerList[p].CustomProperties["score"];
 		TextMeshPro textMeshPro = GetComponent<TextMeshPro>();
-		// Seats beyond the player count keep their text; the lookup above still runs first.
+		// Seats beyond the player count keep their text.
 		if (PosNum < c)
 		{
 			textMeshPro.text = $"{n}";
@@ -60,7 +60,7 @@ public class ScoreDisplay : MonoBehaviourPunCallbacks //得点表示
 				}
 			}
 			p = i + PosNum;
-			if (!(p < c))
+			while (!(p < c))
 			{
 				p -= c;
 			}
