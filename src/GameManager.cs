@@ -157,7 +157,7 @@ public class GameManager : MonoBehaviourPunCallbacks
                 }
             }
         }
-        if (changedProps.ContainsKey("turn"))
+        if (changedProps.ContainsKey("turn") && targetPlayer == PhotonNetwork.LocalPlayer)
         {
             Hashtable hashtable = new Hashtable();
             bool b = (bool)PhotonNetwork.LocalPlayer.CustomProperties["turn"];
@@ -217,7 +217,7 @@ public class GameManager : MonoBehaviourPunCallbacks
     {
         int zyun = (int)PhotonNetwork.CurrentRoom.CustomProperties["zyun"];
         int playerCnt = PhotonNetwork.CurrentRoom.PlayerCount;
-        int i = zyun % (playerCnt - 1);
+        int i = (zyun - 1) % playerCnt;
         Hashtable hashtable = new Hashtable();
         hashtable["turn"] = true;
         PhotonNetwork.PlayerList[i].SetCustomProperties(hashtable);
