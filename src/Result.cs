@@ -182,7 +182,8 @@ public class Result : MonoBehaviourPunCallbacks
             }
 
             // Only the first client to press Next (zyun_flag 1) moves the round counter, and only
-            // the last one (zyun_flag equal to player count) deals a new wall.
+            // the last one (zyun_flag equal to player count), which reads the moved counter, deals a
+            // new wall.
             if (zyunFlag == 1){
                 setZyun["zyun"] = zyun + 1;
                 PhotonNetwork.CurrentRoom.SetCustomProperties(setZyun);
@@ -195,7 +196,7 @@ public class Result : MonoBehaviourPunCallbacks
             }
 
             if (zyunFlag == playerNum){
-                if (zyun < 9){
+                if (zyun <= 9){
                     GameManager.SetYamahuda();
                 }
                 else{
@@ -210,7 +211,8 @@ public class Result : MonoBehaviourPunCallbacks
             setZyun["zyun_flag"] = zyunFlag + 1;
             PhotonNetwork.CurrentRoom.SetCustomProperties(setZyun);
 
-            if (zyun > 9){
+            // The clients between the first and the last show the final ranking here.
+            if (zyun > 9 && zyunFlag != 1 && zyunFlag != playerNum){
                 var sound2 = Resources.Load<GameObject>("LastResult");
                 GameObject soundObject2 = (GameObject)Instantiate(sound2, new Vector3(0f, 0f, -1f), Quaternion.identity, canvas.transform);
             }
