@@ -168,8 +168,9 @@ public class Battle : MonoBehaviourPunCallbacks
             //勝った人の追加
             for (int i = 0; i < count; i++)
             {
-                // Collects every player tied for the highest total_score; e.g. totals 30,50,50
-                // give winners {1,2}.
+                // Collects every player who did not fold tied for the highest total_score; e.g.
+                // totals 30,50,50 give winners {1,2}.
+                if (runplayer.Contains(i)) continue;
                 if (getscore[i] > winScore)
                 {
                     winScore = getscore[i];
