@@ -154,7 +154,7 @@ public class Connect : MonoBehaviourPunCallbacks
         }
         else if (player_num == 4)
         {
-            SetPlayerObject(-5.5f, 0.14f, -3);
+            SetPlayerObject(5.5f, 0.14f, -3);
             ID = 4;
         }
         Hashtable playerProperties = new Hashtable();
