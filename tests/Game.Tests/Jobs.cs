@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 using static Play;
 
@@ -72,7 +73,8 @@ public class Jobs
         string room = Room();
         var host = new Host(Two).Enter(room, Two);
         string log = host.Do("Alice click Start ClickStart");
-        Assert.All(Two, client => Assert.Matches($"{client}: sound: Battle[1-4]", log));
+        Assert.All(Two, client => Assert.Single(Regex.Matches(log, $"{client}: sound: Battle[1-4]")));
+        Assert.DoesNotContain("IndexOutOfRange", log);
         var alice = host.Show("Alice");
         var bob = host.Show("Bob");
         Assert.Contains("NameD \"Alice\"", alice);
@@ -170,12 +172,17 @@ public class Jobs
         Assert.Contains($"Total \"{total}\"", bob);
     }
 
-    [Fact]
-    public void SettlementShowsEachChangeAndScoreThenTheNextRoundIsDealt()
+    [Theory]
+    [InlineData(1, "Bob")]
+    [InlineData(8, "Alice")]
+    public void SettlementShowsEachChangeAndScoreThenTheNextRoundIsDealt(int round, string starter)
     {
         var host = Table(out string room, Two);
         host.Attack(room, Two);
-        Assert.Contains("Bob: sound: Koto", host.Settle(room, Two, 1000, 0));
+        Set(room, "zyun", round);
+        string log = host.Settle(room, Two, 1000, 0);
+        Assert.Contains("Bob: sound: Koto", log);
+        Assert.DoesNotContain("IndexOutOfRange", log);
         var bob = host.Show("Bob");
         Assert.Contains("Change0 \"-1000\"", bob);
         Assert.Contains("Have0 \"0\"", bob);
@@ -183,11 +190,15 @@ public class Jobs
         Assert.Contains("Have1 \"2000\"", bob);
         Assert.Contains("ScoreDisplay0 \"0\"", bob);
         host.Do("Alice click Next Next", "Bob click Next Next");
-        bob = host.Show("Bob");
-        Assert.Contains("ZyunDisp \"第2順\"", bob);
-        Assert.Contains("Atack(Clone)", bob);
-        Assert.Contains("YamahudaDisp \"残り山札:70\"", bob);
-        Assert.Equal(8, host.Hand("Bob").Count);
+        foreach (var client in Two)
+        {
+            var screen = host.Show(client);
+            Assert.Contains($"ZyunDisp \"第{round + 1}順\"", screen);
+            Assert.Contains("Atack(Clone)", screen);
+            Assert.DoesNotContain("LastResult(Clone)", screen);
+            Assert.Contains("YamahudaDisp \"残り山札:70\"", screen);
+            Assert.Equal(client == starter ? 9 : 8, host.Hand(client).Count);
+        }
     }
 
     [Fact]
@@ -203,6 +214,7 @@ public class Jobs
         foreach (var client in Two)
         {
             var screen = host.Show(client);
+            Assert.Single(screen, "LastResult(Clone)");
             Assert.Contains("RankName0 \"Alice\"", screen);
             Assert.Contains("RankScore0 \"6000\"", screen);
             Assert.Contains("RankName1 \"Bob\"", screen);

@@ -53,6 +53,9 @@ static class Play
     public static void Set(string room, int actor, string key, object value)
         => Server.SetPlayerProperties(room, actor, new Dictionary<object, object> { [key] = value });
 
+    public static void Set(string room, string key, object value)
+        => Server.SetRoomProperties(room, new Dictionary<object, object> { [key] = value });
+
     static string Turn(string room, string[] names)
         => names.Where((name, i) => Equals(Get(room, i + 1, "turn"), true)).FirstOrDefault();
 

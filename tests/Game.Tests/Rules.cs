@@ -27,7 +27,7 @@ public class Rules
     }
 
     [Theory]
-    [InlineData(new[] { 0, 3000 }, new[] { -3000, 8000, -5000 }, "Alice", "Bob", "Carol")]
+    [InlineData(new[] { 0, 3000, 9000 }, new[] { -3000, 8000, -5000 }, "Alice", "Bob", "Carol")]
     [InlineData(new[] { 2000, 2000 }, new[] { 0, 0 }, "Alice", "Bob")]
     public void BattleShowsTheChangeThatIsStored(int[] totals, int[] changes, params string[] names)
     {
