@@ -73,42 +73,42 @@ public class Score : MonoBehaviourPunCallbacks
                     // j, so i = 2, j = 3 gives 23.
                     int baseNum = 10 * i + j;
 
-                    // The list names are one below their lengths. Eight copies earn KINDCOMP,
-                    // seven KIND7, and so on down to three copies for KIND3. The else-if chain
-                    // awards only the highest tier for each card.
-                    List<int> chck_list_kind7 = new List<int> { baseNum, baseNum, baseNum, baseNum, baseNum, baseNum, baseNum, baseNum };
-                    List<int> chck_list_kind6 = new List<int> { baseNum, baseNum, baseNum, baseNum, baseNum, baseNum, baseNum};
-                    List<int> chck_list_kind5 = new List<int> { baseNum, baseNum, baseNum, baseNum, baseNum, baseNum};
-                    List<int> chck_list_kind4 = new List<int> { baseNum, baseNum, baseNum, baseNum, baseNum};
-                    List<int> chck_list_kind3 = new List<int> { baseNum, baseNum, baseNum, baseNum};
-                    List<int> chck_list_kind2 = new List<int> { baseNum, baseNum, baseNum};
+                    // Each list is named by the tier it awards: eight copies earn KINDCOMP, seven
+                    // KIND7, and so on down to three copies for KIND3. The else-if chain awards
+                    // only the highest tier for each card.
+                    List<int> chck_list_kindcomp = new List<int> { baseNum, baseNum, baseNum, baseNum, baseNum, baseNum, baseNum, baseNum };
+                    List<int> chck_list_kind7 = new List<int> { baseNum, baseNum, baseNum, baseNum, baseNum, baseNum, baseNum};
+                    List<int> chck_list_kind6 = new List<int> { baseNum, baseNum, baseNum, baseNum, baseNum, baseNum};
+                    List<int> chck_list_kind5 = new List<int> { baseNum, baseNum, baseNum, baseNum, baseNum};
+                    List<int> chck_list_kind4 = new List<int> { baseNum, baseNum, baseNum, baseNum};
+                    List<int> chck_list_kind3 = new List<int> { baseNum, baseNum, baseNum};
 
-                    if (Enumerable.GroupBy(chck_list_kind7, x => x).All(g => tehuda_list.Count(x => x == g.Key) >= g.Count()))
+                    if (Enumerable.GroupBy(chck_list_kindcomp, x => x).All(g => tehuda_list.Count(x => x == g.Key) >= g.Count()))
                     {
                         score_total += KINDCOMP;
                         yaku_array.Add($"同種コンプ +{KINDCOMP}");
                     }
-                    else if (Enumerable.GroupBy(chck_list_kind6, x => x).All(g => tehuda_list.Count(x => x == g.Key) >= g.Count()))
+                    else if (Enumerable.GroupBy(chck_list_kind7, x => x).All(g => tehuda_list.Count(x => x == g.Key) >= g.Count()))
                     {
                         score_total += KIND7;
                         yaku_array.Add($"同種7 +{KIND7}");
                     }
-                    else if (Enumerable.GroupBy(chck_list_kind5, x => x).All(g => tehuda_list.Count(x => x == g.Key) >= g.Count()))
+                    else if (Enumerable.GroupBy(chck_list_kind6, x => x).All(g => tehuda_list.Count(x => x == g.Key) >= g.Count()))
                     {
                         score_total += KIND6;
                         yaku_array.Add($"同種6 +{KIND6}");
                     }
-                    else if (Enumerable.GroupBy(chck_list_kind4, x => x).All(g => tehuda_list.Count(x => x == g.Key) >= g.Count()))
+                    else if (Enumerable.GroupBy(chck_list_kind5, x => x).All(g => tehuda_list.Count(x => x == g.Key) >= g.Count()))
                     {
                         score_total += KIND5;
                         yaku_array.Add($"同種5 +{KIND5}");
                     }
-                    else if (Enumerable.GroupBy(chck_list_kind3, x => x).All(g => tehuda_list.Count(x => x == g.Key) >= g.Count()))
+                    else if (Enumerable.GroupBy(chck_list_kind4, x => x).All(g => tehuda_list.Count(x => x == g.Key) >= g.Count()))
                     {
                         score_total += KIND4;
                         yaku_array.Add($"同種4 +{KIND4}");
                     }
-                    else if (Enumerable.GroupBy(chck_list_kind2, x => x).All(g => tehuda_list.Count(x => x == g.Key) >= g.Count()))
+                    else if (Enumerable.GroupBy(chck_list_kind3, x => x).All(g => tehuda_list.Count(x => x == g.Key) >= g.Count()))
                     {
                         score_total += KIND3;
                         yaku_array.Add($"同種3 +{KIND3}");
