@@ -149,14 +149,14 @@ public class Result : MonoBehaviourPunCallbacks
         if (Select != 100){
             if (PlayerNumber < playerNum - 1){
                 var canvas = GameObject.Find("Canvas");
-                var sound = Resources.Load<GameObject>($"Result{PlayerNumber + 1}");
-                GameObject SoundObject = (GameObject)Instantiate(sound, new Vector3(0f, 0f, -1f), Quaternion.identity, canvas.transform);
+                var page = Resources.Load<GameObject>($"Result{PlayerNumber + 1}");
+                Instantiate(page, new Vector3(0f, 0f, -1f), Quaternion.identity, canvas.transform);
                 Destroy(obj);
             }
             else{
                 var canvas = GameObject.Find("Canvas");
-                var sound = Resources.Load<GameObject>("Battle");
-                GameObject SoundObject = (GameObject)Instantiate(sound, new Vector3(0f, 0f, -1f), Quaternion.identity, canvas.transform);
+                var page = Resources.Load<GameObject>("Battle");
+                Instantiate(page, new Vector3(0f, 0f, -1f), Quaternion.identity, canvas.transform);
                 Destroy(obj);
             }
         }
@@ -166,8 +166,8 @@ public class Result : MonoBehaviourPunCallbacks
             Destroy(Battle.obj_frame);
             int zyun = (int)PhotonNetwork.CurrentRoom.CustomProperties["zyun"];
             var canvas = GameObject.Find("Canvas");
-            var sound = Resources.Load<GameObject>("Atack");
-            GameManager.Atack = (GameObject)Instantiate(sound, new Vector3(-7.3f, -4f, -1f), Quaternion.identity, canvas.transform);
+            var atack = Resources.Load<GameObject>("Atack");
+            GameManager.Atack = Instantiate(atack, new Vector3(-7.3f, -4f, -1f), Quaternion.identity, canvas.transform);
             Destroy(GameManager.Run);
 
             photonView.RPC("ChangeBGM", RpcTarget.AllViaServer);
@@ -190,8 +190,8 @@ public class Result : MonoBehaviourPunCallbacks
                 // Once the next round number passes 9, this client shows the final ranking
                 // instead.
                 if (zyun + 1 > 9){
-                    var sound2 = Resources.Load<GameObject>("LastResult");
-                    GameObject soundObject2 = (GameObject)Instantiate(sound2, new Vector3(0f, 0f, -1f), Quaternion.identity, canvas.transform);
+                    var lastResult = Resources.Load<GameObject>("LastResult");
+                    Instantiate(lastResult, new Vector3(0f, 0f, -1f), Quaternion.identity, canvas.transform);
                 }
             }
 
@@ -200,8 +200,8 @@ public class Result : MonoBehaviourPunCallbacks
                     GameManager.SetYamahuda();
                 }
                 else{
-                    var sound2 = Resources.Load<GameObject>("LastResult");
-                    GameObject soundObject2 = (GameObject)Instantiate(sound2, new Vector3(0f, 0f, -1f), Quaternion.identity, canvas.transform);
+                    var lastResult = Resources.Load<GameObject>("LastResult");
+                    Instantiate(lastResult, new Vector3(0f, 0f, -1f), Quaternion.identity, canvas.transform);
                 }
             }
             
@@ -213,8 +213,8 @@ public class Result : MonoBehaviourPunCallbacks
 
             // The clients between the first and the last show the final ranking here.
             if (zyun > 9 && zyunFlag != 1 && zyunFlag != playerNum){
-                var sound2 = Resources.Load<GameObject>("LastResult");
-                GameObject soundObject2 = (GameObject)Instantiate(sound2, new Vector3(0f, 0f, -1f), Quaternion.identity, canvas.transform);
+                var lastResult = Resources.Load<GameObject>("LastResult");
+                Instantiate(lastResult, new Vector3(0f, 0f, -1f), Quaternion.identity, canvas.transform);
             }
 
             Destroy(obj);
