@@ -59,7 +59,6 @@ public class Atack : MonoBehaviourPunCallbacks
     public void ChangeTurn()
     {
         Hashtable setRoomProperties = new Hashtable();
-        bool turn = (bool)PhotonNetwork.LocalPlayer.CustomProperties["turn"];
         int count = PhotonNetwork.CurrentRoom.PlayerCount;
         for (int i = 0; i < count; i++)
         {

@@ -71,10 +71,6 @@ public class Battle : MonoBehaviourPunCallbacks
     {
         Vector3 avatar = new Vector3(0, 0, 1);
         Vector3 frame = new Vector3(0, 0, 2);
-
-        Vector3 tehuda = new Vector3(0, 0, 1);
-        Vector3 sutehuda = new Vector3(0, 0, 1);
-        GameObject Canvas = GameObject.Find("Canvas");
         //アバターの配置
         if (i == 0)
         {
@@ -226,8 +222,7 @@ public class Battle : MonoBehaviourPunCallbacks
                         }
                         else
                         {
-                            int tmp = 0;
-                            movescore.Add(tmp);
+                            movescore.Add(0);
                         }
                     }
                     //負けた人

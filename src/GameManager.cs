@@ -235,6 +235,6 @@ public class GameManager : MonoBehaviourPunCallbacks
 
         GameObject parentmaster = GameObject.Find("Canvas");
         GameObject Result = Resources.Load<GameObject>("Result0");
-        GameObject itemAction = Instantiate(Result, new Vector3(0, 0, -1), Quaternion.identity, parentmaster.transform);
+        Instantiate(Result, new Vector3(0, 0, -1), Quaternion.identity, parentmaster.transform);
     }
 }

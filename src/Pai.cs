@@ -26,7 +26,6 @@ public class Pai : MonoBehaviour
             //SE再生
             SEPlay SE = GameObject.Find("SoundEffect").GetComponent<SEPlay>();
             SE.sePlay("Pai");
-            int pos = PaiNum;
 
 
             int[] array = (int[])PhotonNetwork.LocalPlayer.CustomProperties["tehuda"];
@@ -73,7 +72,6 @@ public class Pai : MonoBehaviour
     public static void ChangeTurn()
     {
         Hashtable hashtable = new Hashtable();
-        bool a = (bool)PhotonNetwork.LocalPlayer.CustomProperties["turn"];
 
 
         //Playerのターンを変える

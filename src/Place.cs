@@ -37,28 +37,28 @@ public class Place : MonoBehaviourPunCallbacks
         SE.PlayOneShot(SE.clip);
         GameObject parentmaster = GameObject.Find("Canvas");
         GameObject SuteObject = Resources.Load<GameObject>("sutehuda");
-        GameObject itemAction = Instantiate(SuteObject, new Vector3(0, 0, -1), Quaternion.identity, parentmaster.transform);
+        Instantiate(SuteObject, new Vector3(0, 0, -1), Quaternion.identity, parentmaster.transform);
     }
     public void PopSutehudaL()
     {
         SE.PlayOneShot(SE.clip);
         GameObject parentmaster = GameObject.Find("Canvas");
         GameObject SuteObject = Resources.Load<GameObject>("sutehudaLlist");
-        GameObject itemAction = Instantiate(SuteObject, new Vector3(0, 0, -1), Quaternion.identity, parentmaster.transform);
+        Instantiate(SuteObject, new Vector3(0, 0, -1), Quaternion.identity, parentmaster.transform);
     }
     public void PopSutehudaU()
     {
         SE.PlayOneShot(SE.clip);
         GameObject parentmaster = GameObject.Find("Canvas");
         GameObject SuteObject = Resources.Load<GameObject>("sutehudaUlist");
-        GameObject itemAction = Instantiate(SuteObject, new Vector3(0, 0, -1), Quaternion.identity, parentmaster.transform);
+        Instantiate(SuteObject, new Vector3(0, 0, -1), Quaternion.identity, parentmaster.transform);
     }
     public void PopSutehudaR()
     {
         SE.PlayOneShot(SE.clip);
         GameObject parentmaster = GameObject.Find("Canvas");
         GameObject SuteObject = Resources.Load<GameObject>("sutehudaRlist");
-        GameObject itemAction = Instantiate(SuteObject, new Vector3(0, 0, -1), Quaternion.identity, parentmaster.transform);
+        Instantiate(SuteObject, new Vector3(0, 0, -1), Quaternion.identity, parentmaster.transform);
     }
 
     //結果を表示する
@@ -66,7 +66,7 @@ public class Place : MonoBehaviourPunCallbacks
     {
         GameObject parentmaster = GameObject.Find("Canvas");
         GameObject Result = Resources.Load<GameObject>("Result0");
-        GameObject itemAction = Instantiate(Result, new Vector3(0, 0, -1), Quaternion.identity, parentmaster.transform);
+        Instantiate(Result, new Vector3(0, 0, -1), Quaternion.identity, parentmaster.transform);
     }
 
     //役一覧
@@ -75,6 +75,6 @@ public class Place : MonoBehaviourPunCallbacks
         SE.PlayOneShot(SE.clip);
         GameObject parentmaster = GameObject.Find("Canvas");
         GameObject YakuList = Resources.Load<GameObject>("Yaku_List");
-        GameObject itemAction = Instantiate(YakuList, new Vector3(0, 0, -1), Quaternion.identity, parentmaster.transform);
+        Instantiate(YakuList, new Vector3(0, 0, -1), Quaternion.identity, parentmaster.transform);
     }
 }

@@ -52,7 +52,6 @@ public class Run : MonoBehaviourPunCallbacks
 
     public void ChangeTurn(){
         Hashtable changeTurnProps = new Hashtable();
-        bool turn = (bool)PhotonNetwork.LocalPlayer.CustomProperties["turn"];
         int playerNum1 = PhotonNetwork.CurrentRoom.PlayerCount;
         // The turn moves to the next player in PlayerList order and wraps from the last player
         // back to index 0; e.g. with 3 players, index 2 hands it to 0.

@@ -24,7 +24,6 @@ public class TumoManager : MonoBehaviourPunCallbacks
             Destroy(obj_tumo);
             Destroy(obj_tumo2);
 
-            bool m = (bool)PhotonNetwork.LocalPlayer.CustomProperties["turn"];
             bool a = (bool)PhotonNetwork.CurrentRoom.CustomProperties["AtackMode"];
             int c = PhotonNetwork.CurrentRoom.PlayerCount;
             int h = 0, ta = 0;
