@@ -93,8 +93,7 @@ public class GameManager : MonoBehaviourPunCallbacks
         if (changedProps.ContainsKey("yamahuda") && first_yamahuda_flag == true)
         {
             first_yamahuda_flag = false;
-            int[] array = (int[])PhotonNetwork.CurrentRoom.CustomProperties["yamahuda"];
-            List<int> tmp_yamahuda = array.ToList();
+            List<int> tmp_yamahuda = ((int[])PhotonNetwork.CurrentRoom.CustomProperties["yamahuda"]).ToList();
             Hashtable hashtable = new Hashtable();
 
             for (int j = 0; j < playerCnt; j++)
@@ -129,10 +128,10 @@ public class GameManager : MonoBehaviourPunCallbacks
             if (targetPlayer == PhotonNetwork.LocalPlayer)
             {
                 GameObject parentmaster = GameObject.Find("Canvas");
-                int[] array = (int[])PhotonNetwork.LocalPlayer.CustomProperties["tehuda"];
+                int[] my_tehuda = (int[])PhotonNetwork.LocalPlayer.CustomProperties["tehuda"];
 
                 //もし、前の牌があったらDestroy
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < my_tehuda.Length; i++)
                 {
                     Destroy(objHands[i]);
                 }
@@ -150,9 +149,9 @@ public class GameManager : MonoBehaviourPunCallbacks
                 tehudapos[8] = new Vector3(5.1f, -3.4f, 0);
                 tehudapos[9] = new Vector3(6.3f, -3.4f, 0);
 
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < my_tehuda.Length; i++)
                 {
-                    GameObject Facepai = Resources.Load<GameObject>(System.Convert.ToString(array[i]));
+                    GameObject Facepai = Resources.Load<GameObject>(System.Convert.ToString(my_tehuda[i]));
                     objHands[i] = Instantiate(Facepai, tehudapos[i], Quaternion.identity, parentmaster.transform);
                 }
             }
@@ -160,14 +159,12 @@ public class GameManager : MonoBehaviourPunCallbacks
         if (changedProps.ContainsKey("turn") && targetPlayer == PhotonNetwork.LocalPlayer)
         {
             Hashtable hashtable = new Hashtable();
-            bool b = (bool)PhotonNetwork.LocalPlayer.CustomProperties["turn"];
-            int[] array = (int[])PhotonNetwork.CurrentRoom.CustomProperties["yamahuda"];
-            List<int> tmp_yamahuda = array.ToList();
-            int[] array2 = (int[])PhotonNetwork.LocalPlayer.CustomProperties["tehuda"];
-            List<int> tmp_tehuda = array2.ToList();
+            bool turn = (bool)PhotonNetwork.LocalPlayer.CustomProperties["turn"];
+            List<int> tmp_yamahuda = ((int[])PhotonNetwork.CurrentRoom.CustomProperties["yamahuda"]).ToList();
+            List<int> tmp_tehuda = ((int[])PhotonNetwork.LocalPlayer.CustomProperties["tehuda"]).ToList();
             bool otherAtack = (bool)PhotonNetwork.LocalPlayer.CustomProperties["AtackPlayer"];
             bool atackFlag = (bool)PhotonNetwork.CurrentRoom.CustomProperties["AtackMode"];
-            if (b == true)
+            if (turn == true)
             {
                 if (otherAtack == false)
                 {
@@ -205,10 +202,10 @@ public class GameManager : MonoBehaviourPunCallbacks
     //手牌の内容を表示
     public void MyHand()
     {
-        int[] array = (int[])PhotonNetwork.LocalPlayer.CustomProperties["tehuda"];
-        for (int i = 0; i < array.Length; i++)
+        int[] my_tehuda = (int[])PhotonNetwork.LocalPlayer.CustomProperties["tehuda"];
+        for (int i = 0; i < my_tehuda.Length; i++)
         {
-            Debug.LogError(array[i]);
+            Debug.LogError(my_tehuda[i]);
         }
     }
 

@@ -19,8 +19,8 @@ public class MyWindow : MonoBehaviourPunCallbacks
         //プレイヤーのターンが変わった時に発生する
         if (changedProps.ContainsKey("turn"))
         {
-            bool b = (bool)PhotonNetwork.LocalPlayer.CustomProperties["turn"];
-            if (b == true)
+            bool turn = (bool)PhotonNetwork.LocalPlayer.CustomProperties["turn"];
+            if (turn == true)
             {
                 Window.SetActive(true);
             }

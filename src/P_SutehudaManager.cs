@@ -30,8 +30,7 @@ public class P_SutehudaManager : Photon.Pun.MonoBehaviourPunCallbacks
             tmp_i -= playerCnt;
         }
         TextMeshPro SutehudaCnt = GetComponent<TextMeshPro>();
-        int[] array = (int[])Photon.Pun.PhotonNetwork.PlayerList[tmp_i].CustomProperties["p_sutehuda"];
-        List<int> tmp_t_sutehuda = array.ToList();
+        List<int> tmp_t_sutehuda = ((int[])Photon.Pun.PhotonNetwork.PlayerList[tmp_i].CustomProperties["p_sutehuda"]).ToList();
         //該当する黒牌のカウント
         int t_sutehuda = tmp_t_sutehuda.Count(x => x == SutehudaNum);
         SutehudaCnt.text = string.Format("×{0}", t_sutehuda);
@@ -58,8 +57,7 @@ public class P_SutehudaManager : Photon.Pun.MonoBehaviourPunCallbacks
         if (changedProps.ContainsKey("p_sutehuda"))
         {
 
-            int[] array = (int[])Photon.Pun.PhotonNetwork.PlayerList[tmp_i].CustomProperties["p_sutehuda"];
-            List<int> tmp_t_sutehuda = array.ToList();
+            List<int> tmp_t_sutehuda = ((int[])Photon.Pun.PhotonNetwork.PlayerList[tmp_i].CustomProperties["p_sutehuda"]).ToList();
             //該当する黒牌のカウント
             int t_sutehuda = tmp_t_sutehuda.Count(x => x == SutehudaNum);
             SutehudaCnt.text = string.Format("×{0}", t_sutehuda);

@@ -20,21 +20,17 @@ public class Pai : MonoBehaviour
     public void OnClick()
     {
         //プレイヤーのターンを取得する
-        bool b = (bool)PhotonNetwork.LocalPlayer.CustomProperties["turn"];
-        if (b == true)
+        bool turn = (bool)PhotonNetwork.LocalPlayer.CustomProperties["turn"];
+        if (turn == true)
         {
             //SE再生
             SEPlay SE = GameObject.Find("SoundEffect").GetComponent<SEPlay>();
             SE.sePlay("Pai");
 
 
-            int[] array = (int[])PhotonNetwork.LocalPlayer.CustomProperties["tehuda"];
-            int[] array2 = (int[])PhotonNetwork.CurrentRoom.CustomProperties["sutehuda"];
-            int[] array3 = (int[])PhotonNetwork.LocalPlayer.CustomProperties["p_sutehuda"];
-            List<int> s_tehuda = array.ToList();
-         
-            List<int> s_sutehuda = array2.ToList();
-            List<int> s_p_sutehuda = array3.ToList();
+            List<int> s_tehuda = ((int[])PhotonNetwork.LocalPlayer.CustomProperties["tehuda"]).ToList();
+            List<int> s_sutehuda = ((int[])PhotonNetwork.CurrentRoom.CustomProperties["sutehuda"]).ToList();
+            List<int> s_p_sutehuda = ((int[])PhotonNetwork.LocalPlayer.CustomProperties["p_sutehuda"]).ToList();
 
             //手牌から捨てる牌を削除
             s_tehuda.Remove(PaiNum);

@@ -11,24 +11,24 @@ public class Place : MonoBehaviourPunCallbacks
 
     public void OnClick()
     {
-        int[] array = (int[])PhotonNetwork.PlayerList[0].CustomProperties["p_sutehuda"];
-        int[] array2 = (int[])PhotonNetwork.PlayerList[1].CustomProperties["p_sutehuda"];
+        int[] p_sutehuda1 = (int[])PhotonNetwork.PlayerList[0].CustomProperties["p_sutehuda"];
+        int[] p_sutehuda2 = (int[])PhotonNetwork.PlayerList[1].CustomProperties["p_sutehuda"];
         Debug.LogError("player1");
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < p_sutehuda1.Length; i++)
         {
-            Debug.LogError(array[i]);
+            Debug.LogError(p_sutehuda1[i]);
         }
         Debug.LogError("player2");
-        for (int i = 0; i < array2.Length; i++)
+        for (int i = 0; i < p_sutehuda2.Length; i++)
         {
-            Debug.LogError(array2[i]);
+            Debug.LogError(p_sutehuda2[i]);
         }
     }
 
     public void OnClickTest()
     {
-        bool b = (bool)PhotonNetwork.LocalPlayer.CustomProperties["turn"];
-        Debug.LogError(b);
+        bool turn = (bool)PhotonNetwork.LocalPlayer.CustomProperties["turn"];
+        Debug.LogError(turn);
     }
 
     //各プレイヤーの捨牌を出現させるボタン
