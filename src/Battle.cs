@@ -142,7 +142,7 @@ public class Battle : MonoBehaviourPunCallbacks
     public static void GetScore()
     {
         int count = PhotonNetwork.CurrentRoom.PlayerCount;
-        List<int> ButAtackID = new List<int>();
+        List<int> winnerID = new List<int>();
         int winScore = int.MinValue;
         bool first = (bool)PhotonNetwork.CurrentRoom.CustomProperties["first_getscore"];
         int[] runplayer = (int[])PhotonNetwork.CurrentRoom.CustomProperties["run_player"];
@@ -170,12 +170,12 @@ public class Battle : MonoBehaviourPunCallbacks
                 if (getscore[i] > winScore)
                 {
                     winScore = getscore[i];
-                    ButAtackID.Clear();
-                    ButAtackID.Add(i);
+                    winnerID.Clear();
+                    winnerID.Add(i);
                 }
                 else if (getscore[i] == winScore)
                 {
-                    ButAtackID.Add(i);
+                    winnerID.Add(i);
                 }
             }
             for (int i = 0; i < count; i++)
@@ -200,10 +200,10 @@ public class Battle : MonoBehaviourPunCallbacks
                 if (!flag)
                 {
                     //勝った人
-                    if (ButAtackID.Contains(i))
+                    if (winnerID.Contains(i))
                     {
                         // If everyone ties for the top, nobody wins and each change is 0.
-                        if (count != ButAtackID.Count)
+                        if (count != winnerID.Count)
                         {
                             int score = (int)PhotonNetwork.PlayerList[i].CustomProperties["score"];
                             // When everyone else folded, the winner gains only the fold penalties;
@@ -215,8 +215,8 @@ public class Battle : MonoBehaviourPunCallbacks
                             }
                             else
                             {
-                                movescore.Add(getscore[i] / ButAtackID.Count + 5000 * runplayer.Length);
-                                setPlayerProperties["score"] = score + getscore[i] / ButAtackID.Count + 5000 * runplayer.Length;
+                                movescore.Add(getscore[i] / winnerID.Count + 5000 * runplayer.Length);
+                                setPlayerProperties["score"] = score + getscore[i] / winnerID.Count + 5000 * runplayer.Length;
                             }
                             PhotonNetwork.PlayerList[i].SetCustomProperties(setPlayerProperties);
                         }
@@ -231,9 +231,9 @@ public class Battle : MonoBehaviourPunCallbacks
                         int score = (int)PhotonNetwork.PlayerList[i].CustomProperties["score"];
                         // The loss divides the top total among the losers who did not fold; e.g.
                         // top 60 with one winner of 4 and no fold gives -20 each.
-                        movescore.Add(-1 * getscore[ButAtackID[0]] / (count - ButAtackID.Count - runplayer.Length));
+                        movescore.Add(-1 * getscore[winnerID[0]] / (count - winnerID.Count - runplayer.Length));
 
-                        setPlayerProperties["score"] = score - getscore[ButAtackID[0]] / (count - ButAtackID.Count - runplayer.Length);
+                        setPlayerProperties["score"] = score - getscore[winnerID[0]] / (count - winnerID.Count - runplayer.Length);
                         PhotonNetwork.PlayerList[i].SetCustomProperties(setPlayerProperties);
                     }
                 }

@@ -52,15 +52,15 @@ public class Run : MonoBehaviourPunCallbacks
 
     public void ChangeTurn(){
         Hashtable changeTurnProps = new Hashtable();
-        int playerNum1 = PhotonNetwork.CurrentRoom.PlayerCount;
+        int playerNum = PhotonNetwork.CurrentRoom.PlayerCount;
         // The turn moves to the next player in PlayerList order and wraps from the last player
         // back to index 0; e.g. with 3 players, index 2 hands it to 0.
-        for (int i = 0; i < playerNum1; i++){
+        for (int i = 0; i < playerNum; i++){
             if (PhotonNetwork.LocalPlayer == PhotonNetwork.PlayerList[i]){
                 changeTurnProps["turn"] = false;
                 PhotonNetwork.LocalPlayer.SetCustomProperties(changeTurnProps);
                 int j = i + 1;
-                if (j == playerNum1){
+                if (j == playerNum){
                     j = 0;
                 }
                 changeTurnProps["turn"] = true;     

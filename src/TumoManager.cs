@@ -24,79 +24,79 @@ public class TumoManager : MonoBehaviourPunCallbacks
             Destroy(obj_tumo);
             Destroy(obj_tumo2);
 
-            bool a = (bool)PhotonNetwork.CurrentRoom.CustomProperties["AtackMode"];
-            int c = PhotonNetwork.CurrentRoom.PlayerCount;
-            int h = 0, ta = 0;
-            string si = "0";
+            bool atack_mode = (bool)PhotonNetwork.CurrentRoom.CustomProperties["AtackMode"];
+            int count = PhotonNetwork.CurrentRoom.PlayerCount;
+            int playernum = 0, targetnum = 0;
+            string tumoName = "0";
 
-            for (int j = 0; j < c; j++)
+            for (int j = 0; j < count; j++)
             {
                 if (PhotonNetwork.LocalPlayer == PhotonNetwork.PlayerList[j])
                 {
-                    h = j;
+                    playernum = j;
                 }
                 if (targetPlayer == PhotonNetwork.PlayerList[j])
                 {
-                    ta = j;
+                    targetnum = j;
                 }
             }
 
-            int i = h;
-            int p = 0;
+            int i = playernum;
+            int seat = 0;
             // Counts seats clockwise from the local player to the target, wrapping at the end; at
             // most four seats are checked.
-            for (int j = h; j < h + 4; j++)
+            for (int j = playernum; j < playernum + 4; j++)
             {
-                if (!(i < c))
+                if (!(i < count))
                 {
                     i = 0;
                 }
-                if (i == ta)
+                if (i == targetnum)
                 {
                     break;
                 }
                 i++;
-                p++;
+                seat++;
             }
 
-            // p is 0 when the target is the local player, leaving si as "0", so that prefab name
-            // is loaded.
-            if (p == 1)
+            // seat is 0 when the target is the local player, leaving tumoName as "0", so that prefab
+            // name is loaded.
+            if (seat == 1)
             {
-                si = "tumoR";
+                tumoName = "tumoR";
                 positionT = new Vector3(6.8f, 3.2f, 2);
 
             }
-            else if (p == 2)
+            else if (seat == 2)
             {
-                si = "tumoU";
+                tumoName = "tumoU";
                 positionT = new Vector3(-3.4f, 4.2f, 1);
             }
-            else if (p == 3)
+            else if (seat == 3)
             {
-                si = "tumoL";
+                tumoName = "tumoL";
                 positionT = new Vector3(-7.9f, -1.7f, -1);
             }
 
-            GameObject gameObj1 = Resources.Load<GameObject>(si);
-            obj_tumo = Instantiate(gameObj1, positionT, Quaternion.identity);
+            GameObject tumoobj = Resources.Load<GameObject>(tumoName);
+            obj_tumo = Instantiate(tumoobj, positionT, Quaternion.identity);
             // In attack mode a second marker of the same prefab sits beside the first.
-            if (a == true)
+            if (atack_mode == true)
             {
-                if (p == 1)
+                if (seat == 1)
                 {
                     positionT2 = new Vector3(6.7f, 3.7f, 3);
                 }
-                else if (p == 2)
+                else if (seat == 2)
                 {
                     positionT2 = new Vector3(-4.3f, 4.2f, 1);
                 }
-                else if (p == 3)
+                else if (seat == 3)
                 {
                     positionT2 = new Vector3(-8.1f, -2.5f, -2);
                 }
 
-                obj_tumo2 = Instantiate(gameObj1, positionT2, Quaternion.identity);
+                obj_tumo2 = Instantiate(tumoobj, positionT2, Quaternion.identity);
             }
         }
     }
